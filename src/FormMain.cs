@@ -98,9 +98,10 @@ namespace VideoDeviceSettingsManager
             Device device = deviceList.Devices.FirstOrDefault(x => x.DeviceName == profile.DeviceName);
             if (device == null) return;
             Utility.ApplyProfile(device, profile);
-            // The rows show the profile's device with what it now holds.
-            Devices.SelectedItem = device;
-            ShowDevice();
+            // The rows show the profile's device with what it now holds; a change of selection
+            // shows it by itself.
+            if (Devices.SelectedItem == device) ShowDevice();
+            else Devices.SelectedItem = device;
         }
     }
 }
