@@ -96,6 +96,8 @@ namespace VideoDeviceSettingsManager
                 return;
 
             _ignoreChangeEvents = true;
+            // A read still pending from auto or reset belongs to the property shown before.
+            GetTimer.Enabled = false;
 
             Track.Minimum = Track.Maximum = 0;
             Track.Value = 0;
@@ -105,7 +107,7 @@ namespace VideoDeviceSettingsManager
             Value.Value = 0;
             Value.Increment = 1;
 
-            _ignoreChangeEvents = true;
+            _ignoreChangeEvents = false;
         }
 
         public void DisplayValues()

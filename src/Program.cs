@@ -28,9 +28,8 @@ namespace VideoDeviceSettingsManager
                 var profile = profileList.Profiles?.FirstOrDefault(x => x.Name == args[2]);
                 if (profile == null) return;
                 var deviceList = Utility.ScanDevices();
-                // SingleOrDefault throws if two scanned devices share the profile's device name,
-                // so identical cameras stop this path with an exception.
-                var device = deviceList?.Devices?.SingleOrDefault(x => x.DeviceName == profile.DeviceName);
+                // Identical cameras share the profile's device name; the first one found is set.
+                var device = deviceList?.Devices?.FirstOrDefault(x => x.DeviceName == profile.DeviceName);
                 if (device == null) return;
                 string status = Utility.ApplyProfile(device, profile) ? "Set" : "Failed to set ";
                 System.Diagnostics.Debug.Print("{0} {1} to {2}", status, device.DeviceName, profile.Name);

@@ -69,6 +69,7 @@ namespace VideoDeviceSettingsManager.Tests
         [Fact]
         public void TheAutoBoxSwitchesTheMode()
         {
+            DeviceTests.Scan("Stand-in Camera").GetVideoProperty(VideoProcAmpProperty.Gain).ResetValue();
             Open();
             BasePropertyEditor exposure = Row("Exposure");
             exposure.Auto.Checked = false;
@@ -79,6 +80,18 @@ namespace VideoDeviceSettingsManager.Tests
             Wait();
             Assert.True(DeviceTests.Scan("Stand-in Camera").GetCameraProperty(CameraControlProperty.Exposure).Auto);
             Assert.False(exposure.Track.Enabled);
+
+            // A row emptied by ResetDisplay shows its property again, and a read still pending
+            // when the device changes leaves the emptied row alone.
+            BasePropertyEditor gain = Row("Gain");
+            gain.ResetDisplay();
+            gain.DisplayValues();
+            Assert.True(gain.Auto.Checked);
+            exposure.Auto.Checked = false;
+            exposure.Auto.Checked = true;
+            form.Devices.SelectedIndex = 1;
+            Wait();
+            Assert.False(exposure.Value.Enabled);
         }
 
         [Fact]
