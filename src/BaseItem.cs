@@ -37,11 +37,11 @@ namespace VideoDeviceSettingsManager
             {
                 // Detach from the old list before replacing it, so a discarded list no longer
                 // raises events through this item.
-                if (property is IBindingList iBindingList)
-                    iBindingList.ListChanged -= listChanged;
+                if (property is IBindingList oldList)
+                    oldList.ListChanged -= listChanged;
                 property = value;
-                if (property is IBindingList iBindingList1)
-                    iBindingList1.ListChanged += listChanged;
+                if (property is IBindingList newList)
+                    newList.ListChanged += listChanged;
                 // Fires after the new list is hooked up, so listeners see the new list already
                 // wired.
                 OnPropertyChanged(propertyName);
@@ -54,11 +54,11 @@ namespace VideoDeviceSettingsManager
             {
                 // Same order as for lists: unhook the old object, store, hook the new one, then
                 // notify.
-                if (property is INotifyPropertyChanged iNotifyPropertyChanged)
-                    iNotifyPropertyChanged.PropertyChanged -= propertyChanged;
+                if (property is INotifyPropertyChanged oldObject)
+                    oldObject.PropertyChanged -= propertyChanged;
                 property = value;
-                if (property is INotifyPropertyChanged iNotifyPropertyChanged1)
-                    iNotifyPropertyChanged1.PropertyChanged += propertyChanged;
+                if (property is INotifyPropertyChanged newObject)
+                    newObject.PropertyChanged += propertyChanged;
                 OnPropertyChanged(propertyName);
             }
         }
